@@ -51,6 +51,7 @@ public class growl : MonoBehaviour {
 					scriptObject.GetComponent<Setup> ().GoCard.SetActive (true);
 					done = true;
 					Destroy (GetComponent<growl> ());
+					return;
 				}
 			}
 			// Lerping from the current scale by a per-frame fraction eases toward the target but
