@@ -429,6 +429,8 @@ public class Setup : MonoBehaviour {
 			}
 			cods [i].transform.position = new Vector3 (xPos, height, 0);
 			cods[i].GetComponent<BerryFall> ().setBerries (pos);
+			// Paused again as at launch, so a step still due from the last round moves nothing.
+			cods [i].GetComponent<BerryFall> ().paused = true;
 			height += codH;
 		}
 
