@@ -102,9 +102,9 @@ public class Scene {
 		PlayerLoop.Frame (FrameSeconds);
 	}
 
-	/// <summary>The title card's play button.</summary>
+	/// <summary>The title card's play button, once the logo no longer covers it.</summary>
 	public void Play () {
-		if (setup.titleCard.activeInHierarchy) {
+		if (setup.titleCard.activeInHierarchy && !setup.logoCard.activeInHierarchy) {
 			setup.letsGetItStartedInHere ();
 		}
 	}

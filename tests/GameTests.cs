@@ -55,6 +55,7 @@ public class GameTests : IDisposable {
 	}
 
 	private void StartRound () {
+		scene.Wait (3.1f);
 		scene.Play ();
 		WaitFor ("sound: go");
 	}
@@ -100,6 +101,8 @@ public class GameTests : IDisposable {
 
 	[Fact]
 	public void PlayGrowlsBackToTheExactSizeThenGoesAndShowsTheHints () {
+		scene.Play ();
+		Assert.True (Shows ("titleCard"));
 		scene.Wait (3.1f);
 		scene.Play ();
 		Assert.False (Shows ("titleCard"));
