@@ -123,8 +123,9 @@ public class Scene {
 			if (o.GetComponent<Renderer> () != null) {
 				parts.Add (string.Format (CultureInfo.InvariantCulture, "{0}({1:0.00}, {2:0.00})", o.name, o.transform.position.x, o.transform.position.y));
 			}
-			if (o.GetComponent<Text> () != null) {
-				parts.Add (o.name + " \"" + o.GetComponent<Text> ().text + "\"");
+			Text text = o.GetComponent<Text> ();
+			if (text != null) {
+				parts.Add (o.name + " \"" + text.text + "\"");
 			}
 		}
 		return string.Join (" ", parts);

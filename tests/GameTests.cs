@@ -39,6 +39,16 @@ public class GameTests : IDisposable {
 		return scene[name].GetComponent<Text> ().text;
 	}
 
+	private float[] Creatures () {
+		return new[] { At ("up1").x, At ("up2").x, At ("up3").x };
+	}
+
+	/// <summary>What the host prints, less the game time.</summary>
+	private string Screen () {
+		string line = scene.Describe ();
+		return line.Substring (line.IndexOf (' '));
+	}
+
 	private GameObject Lowest () {
 		return scene.setup.cods.OrderBy (c => c.transform.position.y).First ();
 	}
@@ -87,7 +97,7 @@ public class GameTests : IDisposable {
 	[Fact]
 	public void LaunchLaysOutTheLanesAndFruitShowsTheLogoThenPlaysTheSong () {
 		scene.Wait (2.9f);
-		Assert.Equal (lanes, new[] { At ("up1").x, At ("up2").x, At ("up3").x });
+		Assert.Equal (lanes, Creatures ());
 		Assert.Equal (-4.25f, At ("up2").y);
 		Assert.All (new[] { "up1", "up2", "up3", "GoCard", "scoreCard", "tut1", "tut2", "bones", "explo2" }, n => Assert.False (Shows (n)));
 		Assert.True (Shows ("logoCard") && Shows ("titleCard"));
@@ -185,11 +195,11 @@ public class GameTests : IDisposable {
 		Assert.Equal ("1", Text ("scoreText"));
 		Assert.Equal ("1", Text ("bestText"));
 		scene.Wait (2f);
-		string still = scene.Describe ().Substring (5);
+		string still = Screen ();
 		int mark = output.ToString ().Length;
 		scene.Tap (10, 480);
 		scene.Wait (5f);
-		Assert.Equal (still, scene.Describe ().Substring (5));
+		Assert.Equal (still, Screen ());
 		Assert.Equal ("", output.ToString ().Substring (mark));
 		Assert.Equal ("1", File.ReadAllText (prefs).Trim ().Split ('=').Last ());
 	}
@@ -205,7 +215,7 @@ public class GameTests : IDisposable {
 		scene.Replay ();
 		Assert.False (Shows ("scoreCard"));
 		Assert.True (Shows ("and") && Shows ("up2"));
-		Assert.Equal (lanes, new[] { At ("up1").x, At ("up2").x, At ("up3").x });
+		Assert.Equal (lanes, Creatures ());
 		Assert.Equal (new[] { 5.5f, 6.5f, 7.5f, 8.5f, 9.5f, 10.5f }, scene.setup.cods.Select (c => c.transform.position.y));
 		AssertDecoys ();
 		Assert.Equal (1.25f, scene.setup.codDelay);
@@ -216,7 +226,7 @@ public class GameTests : IDisposable {
 		WaitFor ("sound: die");
 		Assert.Equal ("0", Text ("scoreText"));
 		scene.Replay ();
-		Assert.Equal (lanes, new[] { At ("up1").x, At ("up2").x, At ("up3").x });
+		Assert.Equal (lanes, Creatures ());
 	}
 
 	[Fact]
