@@ -42,6 +42,7 @@ public class Setup : MonoBehaviour {
 
 	public GameObject currentMan;
 	private GameObject nextMan;
+	private GameObject jumpingMan;
 	public bool dead;
 
 	private float floorY;
@@ -217,6 +218,7 @@ public class Setup : MonoBehaviour {
 	/// </summary>
 	public void jumpMan() {
 		score++;
+		jumpingMan = currentMan;
 		currentMan.SetActive (false);
 		if (currentMan == upLeft) {
 			jumpLeft.SetActive (true);
@@ -234,11 +236,13 @@ public class Setup : MonoBehaviour {
 	}
 	public void jumpLand() {
 		currentMan.SetActive (true);
-		if (currentMan == upLeft) {
+		// A move begun before the catch may have landed since, so the jump sprite to hide is the
+		// one of the lane that jumped.
+		if (jumpingMan == upLeft) {
 			jumpLeft.SetActive (false);
-		} else if (currentMan == upMid) {
+		} else if (jumpingMan == upMid) {
 			jumpMid.SetActive (false);
-		} else if (currentMan == upRight) {
+		} else if (jumpingMan == upRight) {
 			jumpRight.SetActive (false);
 		}
 	}
@@ -260,8 +264,7 @@ public class Setup : MonoBehaviour {
 			tut2.SetActive (false);
 		}
 			
-		// No move starts while a jump animation is showing, so jumpLand always restores the lane
-		// that jumped.
+		// No move starts while a jump animation is showing.
 		if (!jumpLeft.activeSelf && !jumpMid.activeSelf && !jumpRight.activeSelf) {
 			// A tap past the edge lane does nothing, since there is no further lane to move to.
 			if (target.x < currentMan.transform.position.x && currentMan != upLeft) {
@@ -282,11 +285,15 @@ public class Setup : MonoBehaviour {
 		}
 	}
 	public void duck() {
+		// A tap back the other way before checkMan lands the first move hides that move's ducking
+		// sprite, since only the last target's one is hidden on landing.
 		if (nextMan == upLeft) {
 			upMid.SetActive (false);
+			downRight.SetActive (false);
 			downLeft.SetActive (true);
 		} else if (nextMan == upRight) {
 			upMid.SetActive (false);
+			downLeft.SetActive (false);
 			downRight.SetActive (true);
 		} else if (nextMan == upMid) {
 			if (currentMan == upLeft) {

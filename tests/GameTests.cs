@@ -133,6 +133,7 @@ public class GameTests : IDisposable {
 	[Fact]
 	public void TapBesideTheCreatureMovesItOneLaneThatWay () {
 		StartRound ();
+		float go = Time.time;
 		scene.Wait (1.05f);
 		scene.Tap (530, 480);
 		Assert.Equal ("sound: move", output.ToString ().Trim ().Split ('\n').Last ().Trim ());
@@ -148,6 +149,20 @@ public class GameTests : IDisposable {
 		scene.Wait (0.3f);
 		Assert.True (Shows ("up2"));
 		Assert.False (Shows ("up1") || Shows ("up3") || Shows ("downRight"));
+		// Turning back before the move lands: the creature stands where the last tap sent it, alone.
+		scene.Tap (10, 480);
+		scene.Tap (530, 480);
+		scene.Wait (0.3f);
+		Assert.Equal (new[] { "up3" }, new[] { "up1", "up2", "up3", "downLeft", "downRight" }.Where (Shows));
+		// The first fruit is decided 8.75 s after the go; leaving its lane just before, the jump ends there.
+		Steer (true);
+		scene.Wait (go + 8.6f - Time.time);
+		scene.Tap (scene.setup.currentMan == scene["up1"] ? 530 : 10, 480);
+		WaitFor ("sound: crunch");
+		scene.Wait (0.3f);
+		Assert.Equal (new[] { scene.setup.currentMan.name }, new[] { "up1", "up2", "up3", "jump1", "jump2", "jump3" }.Where (Shows));
+		scene.Tap (scene.setup.currentMan == scene["up1"] ? 530 : 10, 480);
+		Assert.True (Shows ("downLeft") || Shows ("downRight"));
 	}
 
 	[Fact]
